@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class rotator : MonoBehaviour {
+
+    public Vector3 speed;
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // speed is in degrees per second per axis.
+        transform.Rotate(speed * Time.deltaTime);
+    }
+}

@@ -1,23 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class load_button : MonoBehaviour
+public partial class load_button : MonoBehaviour
 {
     Transform button_parent;
     public string target_file;
     GameObject cam;
     public bool user_mechs;
     GameObject firebase_manager;
-    // Use this for initialization
-    void Awake ()
-    {
-        cam = GameObject.FindGameObjectWithTag("MainCamera");
-        if(user_mechs)
-        {
-            firebase_manager = GameObject.FindGameObjectWithTag("firebase");
-        }
-        
-	}
     /// <summary>
     /// Received by SendMessage; replaces the file this button loads or removes.
     /// </summary>

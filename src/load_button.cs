@@ -3,10 +3,7 @@ using UnityEngine.UI;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine.SceneManagement;
 
-public class load_button : MonoBehaviour {
-
-
-    public string target_file;
+public partial class load_button : MonoBehaviour {
 
 	private Button this_button;
 
@@ -15,9 +12,14 @@ public class load_button : MonoBehaviour {
 	private Text _text;
 	// Use this for initialization
 	void Awake () {
+        cam = GameObject.FindGameObjectWithTag("MainCamera");
+        if(user_mechs)
+        {
+            firebase_manager = GameObject.FindGameObjectWithTag("firebase");
+        }
 
-		// Needs an object named "GUI" that carries constructor.
-		constr = GameObject.Find ("GUI").GetComponent<constructor> ();
+		// The constructor lives on the object tagged MainCamera.
+		constr = cam.GetComponent<constructor> ();
 
 		this_button = GetComponent<Button> ();
 

@@ -1,0 +1,13 @@
+// Resets the static state of the service stand-ins of this folder between runs in one process.
+namespace UnityEngine
+{
+	internal static class Services
+	{
+		internal static void Reset()
+		{
+			UnityEngine.Advertisements.Advertisement.Reset();
+			AndroidAdMob.Client.Reset();
+			AndroidInAppPurchaseManager.Reset();
+		}
+	}
+}

@@ -1073,10 +1073,9 @@ public class constructor : MonoBehaviour
 				}
 
 
-				// New blocks always come from objs[0] at the joint's pose, not from the current
-				// selection in obj.
-				GameObject new_obj = Instantiate(objs[0], first_point.transform.position, first_point.transform.rotation) as GameObject;
-				new_obj.name = objs[0].name;
+				// The selected block is placed at the joint's pose.
+				GameObject new_obj = Instantiate(obj, first_point.transform.position, first_point.transform.rotation) as GameObject;
+				new_obj.name = obj.name;
 
 				new_obj.GetComponent<menu_image>().device_id = device_id;
 
@@ -1794,7 +1793,8 @@ public class constructor : MonoBehaviour
             }
         }
 
-        SaveCar();
+        // The thumbnail is taken first; CaptureScren then saves.
+        StartCoroutine(CaptureScren());
 	}
 
 	/// <summary>

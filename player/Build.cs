@@ -62,14 +62,14 @@ static class Build
 	public static Sprite Sprite(string name) => new Sprite { name = name };
 	public static AudioClip Clip(string name) => new AudioClip { name = name };
 
-	/// <summary>A block's joints: small trigger spheres a quarter unit outside each face, facing out.</summary>
+	/// <summary>Joints: small trigger spheres, facing out.</summary>
 	public static void Joints(Transform block, params (Vector3 pos, Vector3 euler)[] joints)
 	{
 		foreach (var (pos, euler) in joints)
 		{
 			GameObject j = Obj("joint", block, pos);
 			j.transform.localEulerAngles = euler;
-			Add<SphereCollider>(j, c => { c.radius = 0.1f; c.isTrigger = true; });
+			Add<SphereCollider>(j, c => { c.radius = 0.15f; c.isTrigger = true; });
 		}
 	}
 }

@@ -41,7 +41,7 @@ static partial class Scenes
 		Button("cos_control", p, 640, 220, (c, "ConfigMode", null));
 		Caption(Button("menu", p, 740, 500, (c, "OpemMenu", null)), 4);
 		Label("del_help", p, "", 400, 560).gameObject.SetActive(false);
-		Button("destroy_all", p, 640, 100, (c, "DeleteAllQ", null)).gameObject.SetActive(false);
+		Button("destroy_all", p, 640, 100, (c, "destr", null), (c, "DeleteAllQ", null)).gameObject.SetActive(false);
 		Caption(Button("help", p, 740, 440, (c, "ShowHelps", null)), 21);
 		Caption(Button("notes_button", p, 740, 380, (c, "ShowNotes", null)), 22);
 		Caption(Button("shop_button", p, 60, 420, (c, "OpenShop", null)), 15);

@@ -5,8 +5,9 @@ using static Build;
 
 /// <summary>
 /// The prefabs of scene 1, one block a palette category and a few more: each block spans one unit
-/// along its local z (a marble is a sphere) from a quarter unit behind its pivot, with a joint a quarter unit outside
-/// each face, so a block placed at a joint sits flush on the face.
+/// along its local z from 0.15 in front of its pivot (a marble is a sphere there), with a joint
+/// a quarter unit outside each face. A joint that a block was placed on is 0.15 from that block,
+/// within constructor's 0.2 for an occupied joint, and its own block is 0.25 away.
 /// </summary>
 static class Prefabs
 {
@@ -14,12 +15,12 @@ static class Prefabs
 	{
 		GameObject b = Obj(name, null, Vector3.zero);
 		Add<menu_image>(b, m => { m.category_index = category; m.my_id = id; m.bayed = bayed; m.cost = cost; m.img = Sprite(name); });
-		if (joints) Add<BoxCollider>(b, c => c.center = new Vector3(0, 0, 0.25f));
-		else Add<SphereCollider>(b, c => { c.center = new Vector3(0, 0, 0.25f); c.radius = 0.4f; });
+		if (joints) Add<BoxCollider>(b, c => c.center = new Vector3(0, 0, 0.65f));
+		else Add<SphereCollider>(b, c => { c.center = new Vector3(0, 0, 0.55f); c.radius = 0.4f; });
 		Add<MeshRenderer>(b, r => r.material.color = color);
 		if (joints)
-			Joints(b.transform, (new Vector3(0, 0, 1), Vector3.zero), (new Vector3(0.75f, 0, 0.25f), new Vector3(0, 90, 0)), (new Vector3(-0.75f, 0, 0.25f), new Vector3(0, -90, 0)),
-				(new Vector3(0, 0.75f, 0.25f), new Vector3(-90, 0, 0)), (new Vector3(0, -0.75f, 0.25f), new Vector3(90, 0, 0)));
+			Joints(b.transform, (new Vector3(0, 0, 1.4f), Vector3.zero), (new Vector3(0.75f, 0, 0.65f), new Vector3(0, 90, 0)), (new Vector3(-0.75f, 0, 0.65f), new Vector3(0, -90, 0)),
+				(new Vector3(0, 0.75f, 0.65f), new Vector3(-90, 0, 0)), (new Vector3(0, -0.75f, 0.65f), new Vector3(90, 0, 0)));
 		return b;
 	}
 
@@ -30,7 +31,7 @@ static class Prefabs
 		blocks.Add(Block("metal", 1, 1, false, 50, new Color(0.7f, 0.7f, 0.7f)));
 
 		GameObject piston = Block("piston", 2, 2, true, 0, Color.white);
-		GameObject shtock = Obj("shtock", piston.transform, new Vector3(0, 0, 0.25f));
+		GameObject shtock = Obj("shtock", piston.transform, new Vector3(0, 0, 0.65f));
 		Add<Rigidbody>(shtock, r => r.isKinematic = true);
 		Add<MeshRenderer>(shtock);
 		Add<moved_obj>(piston, m => { m.rotation = true; m.keys.Add(new MovedKey { direction = 1, value = 45, time = 1 }); });
@@ -53,8 +54,8 @@ static class Prefabs
 		Add<Animator>(gun);
 		Add<AudioSource>(gun, a => a.clip = Clip("shot"));
 		Add<shoot_translator>(gun);
-		GameObject barrel = Obj("barrel", gun.transform, new Vector3(0, 0, 0.6f));
-		Add<SphereCollider>(barrel, c => { c.radius = 0.3f; c.isTrigger = true; });
+		GameObject barrel = Obj("barrel", gun.transform, new Vector3(0, 0, 1.25f));
+		Add<SphereCollider>(barrel, c => { c.radius = 0.35f; c.isTrigger = true; });
 		Add<cannon>(barrel);
 		blocks.Add(gun);
 

@@ -230,7 +230,7 @@ public static class Player
 		if (image != null) s += " sprite=" + (image.sprite == null ? "none" : image.sprite.name);
 		Renderer renderer = g.GetComponent<Renderer>();
 		if (renderer != null) s += " colour=" + renderer.material.color;
-		s += " position=" + g.transform.position + " rotation=" + g.transform.eulerAngles;
+		s += g.transform is RectTransform r ? " screen=" + r.screenPoint : " position=" + g.transform.position + " rotation=" + g.transform.eulerAngles;
 		s += " components=" + string.Join(",", g.GetComponents<Component>().Select(c => c.GetType().Name));
 		Console.WriteLine(s);
 	}

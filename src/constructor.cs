@@ -335,6 +335,7 @@ public class constructor : MonoBehaviour
 		del_help = root_gui.transform.Find("constructor/del_help").gameObject;
 
 		gold_vis = constructor_gui.Find ("money/Text").GetComponent<Text> ();
+		UpdateMoney ();
 		bay_item_window = constructor_gui.Find ("true_bay_element").gameObject;
 		no_money_window = constructor_gui.Find ("no_money").gameObject;
 		shop_window = constructor_gui.Find ("shop").gameObject;

@@ -274,7 +274,7 @@ namespace UnityEngine
 			Input.Clear();
 			SceneManager.Reset();
 			PlayerPrefs.Reload();
-			Debug.last = null;
+			Debug.seen.Clear();
 			Debug.errors = 0;
 			FrameEnded = null;
 			Services.Reset();
@@ -429,13 +429,14 @@ namespace UnityEngine
 		static IEnumerable<Behaviour> Running() => Live().Where(g => g.activeInHierarchy)
 			.SelectMany(g => g.components.OfType<Behaviour>()).Where(b => b.enabled && b.awoken && !b.destroyed).ToList();
 
-		/// <summary>One frame: Start, Update, coroutines, end-of-frame coroutines, triggers, destroys, scene loads.</summary>
+		/// <summary>One frame: Start, triggers (physics runs before Update, as in Unity), Update, coroutines, end-of-frame coroutines, destroys, scene loads.</summary>
 		public static void Frame()
 		{
 			Time.frameCount++;
 			Time.clock += Time.deltaTime;
 			foreach (Behaviour b in Running())
 				if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
+			Triggers();
 			foreach (Behaviour b in Running())
 				if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "Update");
 			foreach (Coroutine co in coroutines.ToList())
@@ -443,7 +444,6 @@ namespace UnityEngine
 			foreach (Coroutine co in coroutines.ToList())
 				if (!co.done && co.endOfFrame) Step(co);
 			coroutines.RemoveAll(c => c.done);
-			Triggers();
 			DestroyQueued();
 			SceneManager.LoadPending();
 			FrameEnded?.Invoke();

@@ -142,14 +142,12 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		internal static string last;
-		/// <summary>Printed with "[log]"; a line equal to the one before is collapsed, as the editor's console can.</summary>
+		internal static HashSet<string> seen = new HashSet<string>();
+		/// <summary>Printed with "[log]"; a message seen before is collapsed, as the editor's console can.</summary>
 		public static void Log(object message)
 		{
 			string line = "[log] " + (message is float f ? f.ToString(CultureInfo.InvariantCulture) : message);
-			if (line == last) return;
-			last = line;
-			Console.WriteLine(line);
+			if (seen.Add(line)) Console.WriteLine(line);
 		}
 		/// <summary>Errors and exceptions logged so far in this run.</summary>
 		public static int errors;

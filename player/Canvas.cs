@@ -45,6 +45,7 @@ static partial class Scenes
 		Caption(Button("help", p, 740, 440, (c, "ShowHelps", null)), 21);
 		Caption(Button("notes_button", p, 740, 380, (c, "ShowNotes", null)), 22);
 		Caption(Button("shop_button", p, 60, 420, (c, "OpenShop", null)), 15);
+		Button("return", p, 640, 280, (c, "ReturnShaft", null));
 		Ui("notes", p, 0, 0, false);
 
 		GameObject elements = Ui("elements", p, 120, 0);
@@ -76,7 +77,7 @@ static partial class Scenes
 		Add<Animator>(money);
 		Add<AudioSource>(money, a => a.clip = Clip("coin"));
 		Label("Text", money.transform, "0");
-		Add<add_money>(money);
+		Add<add_money>(money, m => m.range = 0.1f);
 		(string name, string method, bool press, bool release)[] holds = {
 			("fire", "TFire", true, false), ("fire_end", "FireEnd", true, false), ("go", "Rool", true, false), ("back", "RoolBack", true, false),
 			("left", "TurnLeft", true, false), ("right", "TurnRight", true, false), ("fun_up", "FunUp", true, false), ("fun_down", "FunDowm", true, false) };
@@ -84,7 +85,6 @@ static partial class Scenes
 			Add<custom_button>(Button(holds[i].name, k, 60 + 60 * i, 40, (c, holds[i].method, holds[i].press), (c, holds[i].method, holds[i].release)).gameObject);
 		Button("reload", k, 740, 560, (c, "ReloadLevel", null));
 		Button("next_ball", k, 740, 500, (c, "GetNextBallFocus", null));
-		Button("return", k, 740, 440, (c, "ReturnShaft", null));
 
 		// Save and load.
 		GameObject save = Ui("save_gui", g, 400, 300, false);

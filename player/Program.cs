@@ -192,14 +192,19 @@ public static class Player
 		var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
 		for (int i = 0; i <= 10; i++)
 		{
-			float half = 100 + d * i / 20f;
+			float half = Math.Max(5, 100 + d * i / 20f);
 			TouchPhase phase = i == 0 ? TouchPhase.Began : i == 10 ? TouchPhase.Ended : TouchPhase.Moved;
 			Touches(Finger(0, center - new Vector2(half, 0), Vector2.zero, phase), Finger(1, center + new Vector2(half, 0), Vector2.zero, phase));
 		}
 	}
 
-	/// <summary>The screen point of an object: a UI element's from the canvas, a scene object's through the main camera.</summary>
-	public static Vector2 ScreenPoint(GameObject g) => g.transform is RectTransform r ? r.screenPoint : (Vector2)Camera.main.WorldToScreenPoint(g.transform.position);
+	/// <summary>The screen point of an object: a UI element's from the canvas, a scene object's (its collider's centre) through the main camera.</summary>
+	public static Vector2 ScreenPoint(GameObject g)
+	{
+		if (g.transform is RectTransform r) return r.screenPoint;
+		Collider c = g.GetComponent<Collider>();
+		return Camera.main.WorldToScreenPoint(c != null ? c.bounds.center : g.transform.position);
+	}
 
 	static string Where(string path)
 	{

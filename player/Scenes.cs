@@ -52,16 +52,16 @@ static partial class Scenes
 
 		if (musicbox)
 		{
-			pivot.transform.eulerAngles = new Vector3(30, 0, 0);
+			pivot.transform.eulerAngles = new Vector3(10, 90, 0);
 			GameObject test = Obj("test", null, Vector3.zero);
-			Add<music_box_cam>(pivot, c => { c.max_zoom = -20; c.min_zoom = -4; c.zoom_speed = 5; c.max_pos = 5; c.move_speed = 2; c.rot_speed = 20; c.test = test.transform; });
+			Add<music_box_cam>(pivot, c => { c.max_zoom = -20; c.min_zoom = -4; c.zoom_speed = 5; c.max_pos = 5; c.move_speed = 2; c.rot_speed = 60; c.test = test.transform; });
 			GameObject box = Obj("box", null, Vector3.zero, "box");
 			GameObject notes_obj = Obj("notes", box.transform, Vector3.zero, "note");
 			string[] names = { "do", "re", "mi" };
 			GameObject notes_window = gui.transform.Find("constructor/notes").gameObject;
 			for (int i = 0; i < names.Length; i++)
 			{
-				GameObject note = Obj("note_" + names[i], notes_obj.transform, new Vector3(1.1f, 0, i - 1));
+				GameObject note = Obj("note_" + names[i], notes_obj.transform, new Vector3(1.6f, -0.9f, i - 1));
 				Add<AudioSource>(note, a => a.clip = Clip(names[i]));
 				Add<SphereCollider>(note, c => { c.radius = 0.3f; c.isTrigger = true; });
 				Add<music_note>(note);

@@ -44,8 +44,7 @@ public class fps_counter : MonoBehaviour
             tex.color = Color.yellow;
         }
 
-        // Exactly 30 matches no branch, so the previous colour stays.
-        if (accum / frames > 30 )
+        if (accum / frames >= 30 )
         {
             tex.color = Color.green;
         }

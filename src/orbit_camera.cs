@@ -159,9 +159,12 @@ public class orbit_camera : MonoBehaviour {
             FindNewTarget();
         }
     }
+    /// <summary>
+    /// Takes the root again, as Awake does, once the block the camera was centred on is gone.
+    /// </summary>
     void FindNewTarget()
     {
-        
+        target = GameObject.FindGameObjectWithTag("Player").transform;
     }
     /// <summary>
     /// Cycles through the balls found at StartGame, wrapping to the first; StartGame must have run

@@ -10,8 +10,8 @@ public class tests : MonoBehaviour {
     void Start ()
     {
         body = GetComponent<Rigidbody>();
-        // Assigns a world position, but centerOfMass is read as local to the body.
-        body.centerOfMass = cen.transform.position;
+        // centerOfMass is local to the body, so cen's world position is brought into its space.
+        body.centerOfMass = transform.InverseTransformPoint(cen.transform.position);
         joint = GetComponent<ConfigurableJoint>();
     }
 	

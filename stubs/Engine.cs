@@ -256,7 +256,6 @@ namespace UnityEngine
 	/// <summary>The frame loop, the scene list and the message rules.</summary>
 	public static class Engine
 	{
-		public const float Step_ = 0.02f;
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Object> destroyQueue = new List<Object>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
@@ -270,7 +269,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); touching.Clear();
-			Time.clock = 0; Time.timeScale = 1; Time.frameCount = 0;
+			Time.clock = 0; Time.timeScale = 1; Time.captureFramerate = 50; Time.frameCount = 0;
 			Input.Clear();
 			SceneManager.Reset();
 			PlayerPrefs.Reload();

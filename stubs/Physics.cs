@@ -25,6 +25,11 @@ namespace UnityEngine
 		public Rigidbody rigidbody => collider?.attachedRigidbody;
 	}
 
+	public struct Bounds
+	{
+		public Vector3 center;
+	}
+
 	public abstract class Collider : Component
 	{
 		public bool isTrigger;
@@ -33,6 +38,7 @@ namespace UnityEngine
 		internal abstract bool Cast(Ray ray, out float distance, out Vector3 normal);
 		internal abstract Vector3 Closest(Vector3 p);
 		internal abstract Vector3 center_ { get; }
+		public Bounds bounds => new Bounds { center = center_ };
 		internal float Scale { get { Vector3 s = transform.lossyScale; return Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
 	}
 

@@ -14,8 +14,10 @@ namespace UnityEngine
 		internal static double clock;
 		public static float timeScale = 1;
 		public static int frameCount;
-		public static float fixedDeltaTime => Engine.Step_;
-		public static float deltaTime => Engine.Step_ * timeScale;
+		/// <summary>Frames per second of game time; the frame step is its inverse (50: 0.02 s).</summary>
+		public static int captureFramerate = 50;
+		public static float fixedDeltaTime => 1f / captureFramerate;
+		public static float deltaTime => fixedDeltaTime * timeScale;
 		public static float time => (float)clock;
 	}
 

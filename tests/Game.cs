@@ -48,7 +48,7 @@ static class Game
 	public static void StartEmpty(params string[] options)
 	{
 		Start(null, options);
-		TapOn("root/joint[3]");
+		TapOn(Find("root/joint[3]") != null ? "root/joint[3]" : "root/joint[0]");
 		Do("click GUI/build_natif/delete_all", "wait 0.1");
 		Assert.Equal(0, Blocks);
 	}

@@ -92,6 +92,23 @@ static class Prefabs
 		return b;
 	}
 
+	/// <summary>A shared design: its Button loads it through firebase_manager, then load_button's own listener; two rating buttons.</summary>
+	public static GameObject SharedEntry()
+	{
+		GameObject e = Ui("mech", null);
+		Add<Image>(e);
+		load_button load = Add<load_button>(e, l => l.user_mechs = true);
+		Add<Button>(e).onClick.AddPersistentListener(load, "SendLoad");
+		Label("Text", e.transform);
+		Label("name", e.transform);
+		foreach (bool plus in new[] { true, false })
+		{
+			rating_change rate = Add<rating_change>(Ui(plus ? "plus" : "minus", e.transform, plus ? 200 : 250, 0), r => r.rating_pluse = plus);
+			Add<Button>(rate.gameObject).onClick.AddPersistentListener(rate, "Rating");
+		}
+		return e;
+	}
+
 	/// <summary>A key row of a moving part.</summary>
 	public static GameObject KeyRow()
 	{

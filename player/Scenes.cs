@@ -76,7 +76,7 @@ static partial class Scenes
 			Add<orbit_camera>(pivot, c => { c.dist = new Vector3(0, 0, 8); c.angle = new Vector3(-30, 0, 0); c.speed_rot = 0.3f; c.zoom_speed = 5; });
 		}
 
-		Obj("firebase", null, Vector3.zero, "firebase");
+		firebase_manager shared = Add<firebase_manager>(Obj("firebase", null, Vector3.zero, "firebase"));
 		GameObject music_obj = Obj("music", null, Vector3.zero);
 		Add<AudioSource>(music_obj, a => { a.volume = 0; a.clip = Clip("theme"); });
 		Add<music>(music_obj);
@@ -99,6 +99,7 @@ static partial class Scenes
 		constr.button_example = Prefabs.PaletteButton();
 		constr.load_button = Prefabs.LoadButton();
 		constr.config_button = Prefabs.KeyRow();
+		shared.entry = Prefabs.SharedEntry();
 		Engine.EndAssets();
 	}
 }

@@ -28,9 +28,7 @@ public class BuildingTests
 	[Fact]
 	public void ABoughtBlockStaysUnlockedAtTheNextStart()
 	{
-		string data = Directory.CreateTempSubdirectory("sandbox").FullName;
-		File.WriteAllText(Path.Combine(data, "prefs.txt"), "metal\t1\n");
-		Game.Start(data);
+		Game.StartWithPrefs("metal\t1");
 		Assert.False(Game.Active(Palette + "metall/buttons/element(Clone)/lock"));
 	}
 
@@ -46,9 +44,7 @@ public class BuildingTests
 	[Fact]
 	public void EnoughGoldUnlocksTheBlockForGoodAndSelectsIt()
 	{
-		string data = Directory.CreateTempSubdirectory("sandbox").FullName;
-		File.WriteAllText(Path.Combine(data, "prefs.txt"), "money\t60\n");
-		Game.Start(data);
+		Game.StartWithPrefs("money\t60");
 		Game.Do("click " + Palette + "metall/buttons/element(Clone)", "click GUI/constructor/true_bay_element/yes");
 		Assert.False(Game.Active(Palette + "metall/buttons/element(Clone)/lock"));
 		Assert.Equal("10", Game.Text("GUI/constructor/money/Text"));
@@ -285,9 +281,7 @@ public class BuildingTests
 	[InlineData(21, false)]
 	public void TheRatePromptShowsOnlyOnThe22ndLoad(int loads, bool shown)
 	{
-		string data = Directory.CreateTempSubdirectory("sandbox").FullName;
-		File.WriteAllText(Path.Combine(data, "prefs.txt"), "sesion\t" + loads + "\n");
-		Game.Start(data);
+		Game.StartWithPrefs("sesion\t" + loads);
 		Assert.Equal(shown, Game.Active("GUI/rate_q"));
 		Assert.Equal(loads + 1, PlayerPrefs.GetInt("sesion"));
 		if (!shown) return;

@@ -23,6 +23,14 @@ static class Game
 		Do("wait 1");
 	}
 
+	/// <summary>A new run whose PlayerPrefs file already holds these "key\tvalue" lines.</summary>
+	public static void StartWithPrefs(params string[] prefs)
+	{
+		string data = Directory.CreateTempSubdirectory("sandbox").FullName;
+		File.WriteAllLines(Path.Combine(data, "prefs.txt"), prefs);
+		Start(data);
+	}
+
 	public static void Do(params string[] commands)
 	{
 		foreach (string c in commands) Player.Run(c);

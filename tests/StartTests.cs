@@ -23,22 +23,23 @@ public class StartTests
 	[Fact]
 	public void NoInterstitialIsLoadedOnceAdsWereBought()
 	{
-		string data = Directory.CreateTempSubdirectory("sandbox").FullName;
-		File.WriteAllText(Path.Combine(data, "prefs.txt"), "ads\t56879\n");
-		Game.Start(data);
+		Game.StartWithPrefs("ads\t56879");
 		Assert.DoesNotContain("[ads] interstitial", Game.Output);
 	}
 
 	[Theory]
-	[InlineData("English", "Build", "Wood block", "Sandbox")]
-	[InlineData("Russian", "Создать", "Деревянный блок", "Песочница")]
-	[InlineData("Chinese", "创建", "木块", "沙盒")]
-	public void CaptionsFollowTheSystemLanguage(string language, string build, string wood, string title)
+	[InlineData("English", "Build", "Wood block", "Sandbox", "Tap a joint")]
+	[InlineData("Russian", "Создать", "Деревянный блок", "Песочница", "Нажмите на якорь")]
+	[InlineData("Chinese", "创建", "木块", "沙盒", "Tap a joint")]
+	public void CaptionsFollowTheSystemLanguage(string language, string build, string wood, string title, string tip)
 	{
 		Game.Start(null, "--lang", language);
 		Assert.Equal(build, Game.Text("GUI/constructor/build/Text"));
 		Assert.Equal(wood, Game.Text("GUI/constructor/elements/woods/buttons/element(Clone)/Text"));
 		Assert.Equal(title, Game.Text("GUI/title"));
+		Game.Do("click GUI/constructor/help");
+		Assert.StartsWith(tip, Game.Text("GUI/tips_helps/0"));
+		Game.Do("click GUI/tips_helps/close");
 		Game.Do("click GUI/constructor/destroy");
 		Assert.Equal(Game.Get<localise>("localize").language[25], Game.Text("GUI/constructor/build/Text"));
 	}

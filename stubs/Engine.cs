@@ -54,12 +54,10 @@ namespace UnityEngine
 		[NonSerialized] internal List<Component> components = new List<Component>();
 		[NonSerialized] internal bool keep, asset;
 		public string tag = "Untagged";
-		public int layer;
 		public bool activeSelf { get; private set; } = true;
 		public Transform transform { get; private set; }
 		public GameObject gameObject => this;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] types)
 		{
 			this.name = name;
@@ -124,9 +122,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public bool CompareTag(string t) => tag == t;
-
-		public void SendMessage(string method) => SendMessage(method, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string method, SendMessageOptions options) => SendMessage(method, null, options);
 		public void SendMessage(string method, object value) => SendMessage(method, value, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string method, object value, SendMessageOptions options)
@@ -136,9 +131,7 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + method + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string method) => BroadcastMessage(method, null, SendMessageOptions.RequireReceiver);
 		public void BroadcastMessage(string method, SendMessageOptions options) => BroadcastMessage(method, null, options);
-		public void BroadcastMessage(string method, object value) => BroadcastMessage(method, value, SendMessageOptions.RequireReceiver);
 		public void BroadcastMessage(string method, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;
@@ -149,21 +142,7 @@ namespace UnityEngine
 				Debug.LogError("BroadcastMessage " + method + " has no receiver!");
 		}
 
-		/// <summary>Active scene objects only, by name or by a path from a root ("a/b").</summary>
-		public static GameObject Find(string name)
-		{
-			if (name.Contains('/'))
-			{
-				string[] parts = name.Split('/', 2);
-				foreach (GameObject g in Engine.Live().Where(o => o.transform.parent == null && o.name == parts[0]))
-				{
-					Transform t = g.transform.Find(parts[1]);
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
-			return Engine.Live().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
-		}
+		/// <summary>Active scene objects only.</summary>
 		public static GameObject FindGameObjectWithTag(string tag) => Engine.Live().FirstOrDefault(o => o.tag == tag && o.activeInHierarchy);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live().Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
 	}
@@ -180,30 +159,14 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-		public bool CompareTag(string t) => owner.tag == t;
-		public void SendMessage(string method) => owner.SendMessage(method);
 		public void SendMessage(string method, SendMessageOptions options) => owner.SendMessage(method, options);
-		public void SendMessage(string method, object value) => owner.SendMessage(method, value);
 		public void SendMessage(string method, object value, SendMessageOptions options) => owner.SendMessage(method, value, options);
-		public void BroadcastMessage(string method, SendMessageOptions options) => owner.BroadcastMessage(method, options);
-		public void BroadcastMessage(string method, object value, SendMessageOptions options) => owner.BroadcastMessage(method, value, options);
 	}
 
 	public class Behaviour : Component
 	{
 		[NonSerialized] internal bool awoken, started;
-		bool on = true;
-		public bool enabled
-		{
-			get => on;
-			set
-			{
-				if (on == value) return;
-				on = value;
-				if (gameObject == null || !gameObject.InScene || !gameObject.activeInHierarchy || !awoken) return;
-				Engine.Call(this, value ? "OnEnable" : "OnDisable");
-			}
-		}
+		public bool enabled = true;
 		public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
 	}
 
@@ -233,11 +196,6 @@ namespace UnityEngine
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
 		}
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = Engine.FindMethod(GetType(), methodName, value);
-			return StartCoroutine((IEnumerator)Engine.Invoke(this, m, value));
-		}
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			var co = new Coroutine { owner = this };
@@ -245,10 +203,6 @@ namespace UnityEngine
 			Engine.coroutines.Add(co);
 			Engine.Step(co);
 			return co;
-		}
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this)) c.done = true;
 		}
 		public static void print(object message) => Debug.Log(message);
 	}
@@ -523,7 +477,6 @@ namespace UnityEngine
 		{
 			var g = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
 			g.tag = src.tag;
-			g.layer = src.layer;
 			if (!src.activeSelf) g.SetActive(false);
 			map[src] = g;
 			map[src.transform] = g.transform;

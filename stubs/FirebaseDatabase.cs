@@ -13,8 +13,7 @@ namespace Firebase.Database
 	public class FirebaseDatabase
 	{
 		public static FirebaseDatabase DefaultInstance { get; } = new FirebaseDatabase();
-		public DatabaseReference RootReference => new DatabaseReference(new string[0]);
-		public DatabaseReference GetReference(string path) => RootReference.Child(path);
+		public DatabaseReference GetReference(string path) => new DatabaseReference(path.Split('/'));
 
 		internal static string File_ => Path.Combine(Application.persistentDataPath, "firebase.json");
 		internal static JsonObject Load() => File.Exists(File_) ? (JsonObject)JsonNode.Parse(File.ReadAllText(File_)) : new JsonObject();
@@ -25,7 +24,6 @@ namespace Firebase.Database
 		readonly string[] path;
 		internal DatabaseReference(string[] path) { this.path = path; }
 
-		public string Key => path.LastOrDefault();
 		public DatabaseReference Child(string p) => new DatabaseReference(path.Concat(p.Split('/')).ToArray());
 
 		/// <summary>A string, number, bool, or a dictionary of those; null removes the node.</summary>
@@ -57,7 +55,7 @@ namespace Firebase.Database
 		{
 			JsonNode node = FirebaseDatabase.Load();
 			foreach (string key in path) node = (node as JsonObject)?[key];
-			return Task.FromResult(new DataSnapshot(Key, node));
+			return Task.FromResult(new DataSnapshot(path.Last(), node));
 		}
 	}
 
@@ -67,7 +65,7 @@ namespace Firebase.Database
 		internal DataSnapshot(string key, JsonNode node) { Key = key; this.node = node; }
 
 		public string Key { get; }
-		public bool Exists => node != null;
+		internal bool Exists => node != null;
 		public object Value => node is JsonValue v ? (v.TryGetValue(out long l) ? l : v.TryGetValue(out double f) ? f : v.TryGetValue(out bool b) ? (object)b : v.ToString()) : null;
 		public IEnumerable<DataSnapshot> Children => (node as JsonObject)?.Select(p => new DataSnapshot(p.Key, p.Value)).ToList() ?? new List<DataSnapshot>();
 		public DataSnapshot Child(string path)

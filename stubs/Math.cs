@@ -162,6 +162,5 @@ namespace UnityEngine
 		static System.Random rng = new System.Random();
 		/// <summary>Integer range: max exclusive, as Unity.</summary>
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 	}
 }

@@ -19,10 +19,8 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point, normal;
-		public float distance;
 		public Collider collider;
 		public Transform transform => collider?.transform;
-		public Rigidbody rigidbody => collider?.attachedRigidbody;
 	}
 
 	public struct Bounds
@@ -33,7 +31,6 @@ namespace UnityEngine
 	public abstract class Collider : Component
 	{
 		public bool isTrigger;
-		public bool enabled = true;
 		public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
 		internal abstract bool Cast(Ray ray, out float distance, out Vector3 normal);
 		internal abstract Vector3 Closest(Vector3 p);
@@ -112,13 +109,12 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public float mass = 1;
-		public bool isKinematic, useGravity = true;
-		public Vector3 velocity, angularVelocity, centerOfMass;
+		public bool isKinematic;
+		public Vector3 velocity, centerOfMass;
 		public float maxAngularVelocity = 7;
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 		public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-		public void MovePosition(Vector3 pos) => transform.position = pos;
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			if (isKinematic) return;
@@ -130,16 +126,15 @@ namespace UnityEngine
 
 	public class Joint : Component
 	{
-		public Rigidbody connectedBody;
-		public Vector3 anchor, connectedAnchor, axis = Vector3.right;
+		public Vector3 connectedAnchor;
 	}
-	public class HingeJoint : Joint { public bool useMotor; }
+	public class HingeJoint : Joint { }
 	public class ConfigurableJoint : Joint { }
 
 	public static class Physics
 	{
 		internal static List<Collider> Active() => Engine.Live().Where(g => g.activeInHierarchy)
-			.SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled).ToList();
+			.SelectMany(g => g.GetComponents<Collider>()).ToList();
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray.origin, ray.direction, out hit, float.PositiveInfinity);
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
@@ -152,7 +147,7 @@ namespace UnityEngine
 				if (c.Cast(ray, out float d, out Vector3 n) && d <= best)
 				{
 					best = d;
-					hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = n };
+					hit = new RaycastHit { collider = c, point = ray.GetPoint(d), normal = n };
 				}
 			return hit.collider != null;
 		}

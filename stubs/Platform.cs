@@ -120,9 +120,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) => Values().ContainsKey(key);
 		public static int GetInt(string key, int def = 0) => Values().TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : def;
 		public static void SetInt(string key, int v) => Set(key, v.ToString(CultureInfo.InvariantCulture));
-		public static string GetString(string key, string def = "") => Values().TryGetValue(key, out string v) ? v : def;
-		public static void SetString(string key, string v) => Set(key, v);
-		public static void Save() { }
 	}
 
 	public class TextAsset : Object
@@ -176,14 +173,12 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public Material material = new Material();
-		public bool enabled = true;
 	}
 	public class MeshRenderer : Renderer { }
 
 	public class LineRenderer : Renderer
 	{
 		public Vector3[] positions = new Vector3[2];
-		public int positionCount { get => positions.Length; set => Array.Resize(ref positions, value); }
 		public void SetPosition(int index, Vector3 p) => positions[index] = p;
 		public Vector3 GetPosition(int index) => positions[index];
 	}
@@ -206,8 +201,6 @@ namespace UnityEngine
 		}
 		public Color[] GetPixels() => (Color[])pixels.Clone();
 		public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
-		public Color GetPixel(int x, int y) => pixels[y * width + x];
-		public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
 			for (int y = 0; y < (int)source.height && y + destY < height; y++)
@@ -250,7 +243,6 @@ namespace UnityEngine
 		public void SetBool(string n, bool v) => parameters[n] = v;
 		public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && (bool)v;
 		public void SetTrigger(string n) => parameters[n] = true;
-		public void ResetTrigger(string n) => parameters.Remove(n);
 	}
 	public class Animation : Behaviour { }
 

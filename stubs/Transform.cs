@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine's Transform and RectTransform (not Unity): a parent/child tree
 // with local pose, world pose derived from the parents, and SetParent keeping the world pose.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[System.NonSerialized] internal Transform parentT;
 		[System.NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -17,7 +16,6 @@ namespace UnityEngine
 		public Transform root => parentT == null ? this : parentT.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -98,7 +96,6 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 anchoredPosition;
-		public Vector2 sizeDelta = new Vector2(100, 30);
 
 		public Vector2 screenPoint => parentT is RectTransform p ? p.screenPoint + anchoredPosition : anchoredPosition;
 
@@ -106,7 +103,6 @@ namespace UnityEngine
 		{
 			base.CopyPose(from);
 			anchoredPosition = ((RectTransform)from).anchoredPosition;
-			sizeDelta = ((RectTransform)from).sizeDelta;
 		}
 	}
 

@@ -26,7 +26,6 @@ namespace UnityEngine.Events
 
 		public void AddPersistentListener(Object target, string method, object arg = null) => persistent.Add(new PersistentCall { target = target, method = method, arg = arg });
 		public void AddListener(UnityAction a) => added.Add(a);
-		public void RemoveAllListeners() => added.Clear();
 		public void Invoke()
 		{
 			foreach (PersistentCall call in persistent.ToList())

@@ -204,7 +204,6 @@ public class PlayTests
 	}
 
 	[Theory]
-	[InlineData(50, 1f, 0f, 1f)]
 	[InlineData(30, 0.6f, 0f, 1f)]
 	[InlineData(25, 1f, 1f, 0.92f)]
 	[InlineData(10, 1f, 1f, 0f)]

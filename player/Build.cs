@@ -8,13 +8,12 @@ using UnityEngine.UI;
 /// </summary>
 static class Build
 {
-	public static GameObject Obj(string name, Transform parent, Vector3 position, string tag = null, bool active = true)
+	public static GameObject Obj(string name, Transform parent, Vector3 position, string tag = null)
 	{
 		var g = new GameObject(name);
 		if (tag != null) g.tag = tag;
 		if (parent != null) g.transform.SetParent(parent, false);
 		g.transform.localPosition = position;
-		if (!active) g.SetActive(false);
 		return g;
 	}
 

@@ -126,19 +126,12 @@ static partial class Scenes
 	static void Caption(Button b, int id) => Add<getmytext>(Label("Text", b.transform).gameObject, t => t.my_id = id);
 
 	/// <summary>A hidden window with a localised title and buttons wired to the constructor.</summary>
-	static GameObject Window(string name, Transform parent, int title, params (string name, constructor target, string method, object arg)[] buttons)
+	static GameObject Window(string name, Transform parent, int title, params (string name, constructor target, string method)[] buttons)
 	{
 		GameObject w = Ui(name, parent, 400, 300, false);
 		Add<getmytext>(Label("title", w.transform).gameObject, t => t.my_id = title);
 		for (int i = 0; i < buttons.Length; i++)
-			Button(buttons[i].name, w.transform, -200 + 100 * (i % 5), -100 - 60 * (i / 5), (buttons[i].target, buttons[i].method, buttons[i].arg));
+			Button(buttons[i].name, w.transform, -200 + 100 * (i % 5), -100 - 60 * (i / 5), (buttons[i].target, buttons[i].method, null));
 		return w;
-	}
-
-	static GameObject Window(string name, Transform parent, int title, params (string name, constructor target, string method)[] buttons)
-	{
-		var full = new (string, constructor, string, object)[buttons.Length];
-		for (int i = 0; i < buttons.Length; i++) full[i] = (buttons[i].name, buttons[i].target, buttons[i].method, null);
-		return Window(name, parent, title, full);
 	}
 }

@@ -314,10 +314,17 @@ namespace UnityEngine
 			return found;
 		}
 
+		static Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+
+		/// <summary>A script message without an argument (Awake, Update...); the lookup is kept per type, as it runs every frame.</summary>
 		internal static void Call(Behaviour b, string method)
 		{
-			MethodInfo m = FindMethod(b.GetType(), method, null);
-			if (m == null || m.GetParameters().Length > 0) return;
+			if (!messages.TryGetValue((b.GetType(), method), out MethodInfo m))
+			{
+				m = FindMethod(b.GetType(), method, null);
+				messages[(b.GetType(), method)] = m = m != null && m.GetParameters().Length == 0 ? m : null;
+			}
+			if (m == null) return;
 			try
 			{
 				object r = Invoke(b, m, null);

@@ -75,7 +75,7 @@ static partial class Scenes
 		Transform k = controls.transform;
 		GameObject money = Ui("money", k, 400, 560);
 		Add<Animator>(money);
-		Add<AudioSource>(money, a => a.clip = Clip("coin"));
+		Add<AudioSource>(money, a => { a.clip = Clip("coin"); a.playOnAwake = false; });
 		Label("Text", money.transform, "0");
 		Add<add_money>(money, m => m.range = 0.1f);
 		(string name, string method, bool press, bool release)[] holds = {

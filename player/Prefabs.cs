@@ -38,7 +38,7 @@ static class Prefabs
 		blocks.Add(piston);
 
 		GameObject note = Block("note", 3, 3, true, 0, Color.yellow);
-		Add<AudioSource>(note, a => a.clip = Clip("note"));
+		Add<AudioSource>(note, a => { a.clip = Clip("note"); a.playOnAwake = false; });
 		Add<music_note>(note);
 		blocks.Add(note);
 
@@ -52,7 +52,7 @@ static class Prefabs
 
 		GameObject gun = Block("cannon", 4, 5, true, 0, Color.black);
 		Add<Animator>(gun);
-		Add<AudioSource>(gun, a => a.clip = Clip("shot"));
+		Add<AudioSource>(gun, a => { a.clip = Clip("shot"); a.playOnAwake = false; });
 		Add<shoot_translator>(gun);
 		GameObject barrel = Obj("barrel", gun.transform, new Vector3(0, 0, 1.25f));
 		Add<SphereCollider>(barrel, c => { c.radius = 0.35f; c.isTrigger = true; });

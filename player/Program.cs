@@ -235,6 +235,14 @@ public static class Player
 		if (image != null) s += " sprite=" + (image.sprite == null ? "none" : image.sprite.name);
 		Renderer renderer = g.GetComponent<Renderer>();
 		if (renderer != null) s += " colour=" + renderer.material.color;
+		LineRenderer line = g.GetComponent<LineRenderer>();
+		if (line != null) s += " line=" + line.GetPosition(0) + "-" + line.GetPosition(1);
+		Animator animator = g.GetComponent<Animator>();
+		if (animator != null) s += " parameters={" + string.Join(",", animator.parameters.Select(p => p.Key + "=" + p.Value)) + "}";
+		AudioSource audio = g.GetComponent<AudioSource>();
+		if (audio != null) s += " volume=" + audio.volume.ToString("F2", CultureInfo.InvariantCulture) + " pitch=" + audio.pitch.ToString("F2", CultureInfo.InvariantCulture);
+		Rigidbody body = g.GetComponent<Rigidbody>();
+		if (body != null) s += " kinematic=" + body.isKinematic + " velocity=" + body.velocity;
 		s += g.transform is RectTransform r ? " screen=" + r.screenPoint : " position=" + g.transform.position + " rotation=" + g.transform.eulerAngles;
 		s += " components=" + string.Join(",", g.GetComponents<Component>().Select(c => c.GetType().Name));
 		Console.WriteLine(s);

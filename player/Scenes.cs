@@ -62,7 +62,7 @@ static partial class Scenes
 			for (int i = 0; i < names.Length; i++)
 			{
 				GameObject note = Obj("note_" + names[i], notes_obj.transform, new Vector3(1.6f, -0.9f, i - 1));
-				Add<AudioSource>(note, a => a.clip = Clip(names[i]));
+				Add<AudioSource>(note, a => { a.clip = Clip(names[i]); a.playOnAwake = false; });
 				Add<SphereCollider>(note, c => { c.radius = 0.3f; c.isTrigger = true; });
 				Add<music_note>(note);
 				Add<LineRenderer>(Obj("line", Label("label_" + names[i], notes_window.transform, names[i], 600, 100 + 80 * i).transform, Vector3.zero));

@@ -1526,9 +1526,13 @@ public class constructor : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The amount is not added here; this only switches the UI to the thanks window.
+	/// Adds the amount to the gold (a bought pack sends 0) and switches the UI to the thanks window.
 	/// </summary>
 	private void TakeMoney(int m){
+		PlayerPrefs.SetInt ("money", PlayerPrefs.GetInt ("money") + m);
+
+		UpdateMoney ();
+
 		shop_window.SetActive (false);
 
 		thanks_window.SetActive (true);

@@ -349,15 +349,16 @@ namespace UnityEngine
 			foreach (Transform c in g.transform.children.ToList()) Wake(c.gameObject);
 		}
 
-		internal static void Sleep(GameObject g)
+		/// <summary>OnDisable for every script under g that was active; g itself may already be turned off by SetActive.</summary>
+		internal static void Sleep(GameObject g, bool top = true)
 		{
-			if (!g.activeSelf) return;
+			if (!top && !g.activeSelf) return;
 			foreach (Behaviour b in g.components.OfType<Behaviour>().ToList())
 			{
 				if (b.awoken && b.enabled) Call(b, "OnDisable");
 				foreach (Coroutine c in coroutines.Where(c => c.owner == b)) c.done = true;
 			}
-			foreach (Transform c in g.transform.children.ToList()) Sleep(c.gameObject);
+			foreach (Transform c in g.transform.children.ToList()) Sleep(c.gameObject, false);
 		}
 
 		/// <summary>Runs a coroutine until its next wait.</summary>

@@ -248,12 +248,17 @@ namespace UnityEngine
 
 	public class AudioClip : Object { }
 
-	/// <summary>Prints each play as "[audio] object: clip" and counts it.</summary>
+	/// <summary>Plays its clip on awake unless playOnAwake is off; prints each play as "[audio] object: clip" and counts it.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1, pitch = 1;
+		public bool playOnAwake = true;
 		public int plays;
+		void Awake()
+		{
+			if (playOnAwake && clip != null) Play();
+		}
 		public void Play() => Played(clip);
 		public void PlayOneShot(AudioClip c) => Played(c);
 		public void PlayOneShot(AudioClip c, float volumeScale) => Played(c);

@@ -84,7 +84,7 @@ namespace UnityEngine
 			return t;
 		}
 
-		internal virtual void CopyPose(Transform from)
+		internal void CopyPose(Transform from)
 		{
 			localPosition = from.localPosition;
 			localRotation = from.localRotation;
@@ -92,18 +92,12 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A UI object's transform; its screen point is the sum of the anchored positions up to the canvas.</summary>
+	/// <summary>A UI object's transform on the screen-space canvas: its anchored position is its local position, and its position is its screen point.</summary>
 	public class RectTransform : Transform
 	{
-		public Vector2 anchoredPosition;
+		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
 
-		public Vector2 screenPoint => parentT is RectTransform p ? p.screenPoint + anchoredPosition : anchoredPosition;
-
-		internal override void CopyPose(Transform from)
-		{
-			base.CopyPose(from);
-			anchoredPosition = ((RectTransform)from).anchoredPosition;
-		}
+		public Vector2 screenPoint => position;
 	}
 
 	public static class RectTransformUtility

@@ -51,7 +51,9 @@ namespace UnityEngine.UI
 
 	public class Text : Graphic
 	{
-		public string text = "";
+		string shown = "";
+		/// <summary>Given null, keeps "", as Unity's Text does.</summary>
+		public string text { get => shown; set => shown = value ?? ""; }
 	}
 
 	public class Image : Graphic

@@ -23,6 +23,8 @@ public class BuildingTests
 		Game.Do("click " + Palette + "tupes/close");
 		Assert.Equal(0, anim.GetInteger("cat"));
 		Assert.True(anim.GetBool("close"));
+		Game.Do("click GUI/constructor/destroy");
+		Assert.Equal(new Vector2(-120, -240.64f), ((RectTransform)Game.Find(Palette + "tupes").transform).anchoredPosition);
 	}
 
 	[Fact]

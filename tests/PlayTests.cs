@@ -165,7 +165,8 @@ public class PlayTests
 	[Fact]
 	public void FreeGoldByARewardedAdShowsThanksAndStorePricesFillTheShop()
 	{
-		Game.Start();
+		Game.StartWithPrefs("money\t30");
+		Assert.Equal("", Game.Text("GUI/constructor/shop/s/3/Button/cost"));
 		AndroidInAppPurchaseManager.AddProductForTest("4", "$1.99");
 		AndroidInAppPurchaseManager.Client.RetrieveProducDetails();
 		Assert.Equal("$1.99", Game.Text("GUI/constructor/shop/s/3/Button/cost"));
@@ -173,6 +174,8 @@ public class PlayTests
 		Assert.Contains("[ads] show rewardedVideo", Game.Output);
 		Assert.True(Game.Active("GUI/thanks"));
 		Assert.False(Game.Active("GUI/constructor/shop"));
+		Assert.Equal("50", Game.Text("GUI/constructor/money/Text"));
+		Assert.Equal(50, PlayerPrefs.GetInt("money"));
 	}
 
 	[Fact]
@@ -223,6 +226,7 @@ public class PlayTests
 	{
 		Game.Start();
 		Game.Do("key Q", "wait 2");
+		Assert.Contains("[audio] music: theme", Game.Output);
 		Assert.Single(Directory.GetFiles(Game.Data, "screen*.png"));
 		Assert.Equal(0.15f, Game.Get<AudioSource>("music").volume, 3);
 		Assert.Equal(19f, Game.Find("light").transform.eulerAngles.x, 2);
@@ -241,10 +245,10 @@ public class PlayTests
 		Assert.True(Game.Get<Text>("GUI/constructor/money/Text").color.g < 1);
 		Game.Do("wait 1");
 		Assert.Equal(Color.white, Game.Get<Text>("GUI/constructor/money/Text").color);
-		Vector3 mark = Game.Find("GUI/drag_mark").transform.position;
+		Vector2 mark = Player.ScreenPoint(Game.Find("GUI/drag_mark"));
 		Game.Do("send GUI/click enter 0", "drag 100 100 200 150 0.2");
 		Assert.Equal(new Vector2(200, 150), ((RectTransform)Game.Find("GUI/click").transform).anchoredPosition);
-		Assert.True(Game.Find("GUI/drag_mark").transform.position.x > mark.x);
+		Assert.True(Player.ScreenPoint(Game.Find("GUI/drag_mark")).x > mark.x);
 		Game.Do("wait 0.5");
 		Assert.Null(Game.Find("GUI/click"));
 	}

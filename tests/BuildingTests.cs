@@ -163,7 +163,10 @@ public class BuildingTests
 		Save("house");
 		Game.Do("click GUI/constructor/destroy", "click GUI/constructor/destroy_all", "click GUI/delete_all_q/yes", "wait 0.1");
 		Save("house");
-		Game.Do("click GUI/constructor/menu", "click GUI/menu_window/load", "click GUI/load_gui/scroll/buttons/save(Clone)[1]", "wait 0.5");
+		Game.Do("click GUI/constructor/menu", "click GUI/menu_window/load");
+		Transform list = Game.Find("GUI/load_gui/scroll/buttons").transform;
+		int house = Enumerable.Range(0, list.childCount).Single(i => list.GetChild(i).Find("Text").GetComponent<Text>().text == "house");
+		Game.Do("click GUI/load_gui/scroll/buttons/save(Clone)[" + house + "]", "wait 0.5");
 		Assert.Equal(0, Game.Blocks);
 	}
 

@@ -68,7 +68,9 @@ public class PlayTests
 		Game.TapOn("root/gear");
 		Game.Do("click GUI/constructor/build", "wait 0.1");
 		Assert.Equal(Game.Root, orbit.target);
-		Game.Do("click GUI/constructor/destroy", "click GUI/constructor/play", "click GUI/controls/next_ball");
+		Game.Do("click GUI/constructor/destroy", "click GUI/constructor/play");
+		orbit.target = Game.Find("root/note").transform;
+		Game.Do("click GUI/controls/next_ball");
 		Assert.Equal(Game.Root, orbit.target);
 	}
 

@@ -11,7 +11,8 @@ public class StartTests
 		Game.Start();
 		Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
 		string log = Game.Output;
-		Assert.True(log.IndexOf("[scene] loaded 0 loader") < log.IndexOf("[scene] loaded 1 constructor"));
+		int loader = log.IndexOf("[scene] loaded 0 loader");
+		Assert.True(loader >= 0 && loader < log.IndexOf("[scene] loaded 1 constructor"));
 		Assert.Contains("[billing] connected", log);
 		Assert.Contains("[analytics] started", log);
 		Assert.Contains("[ads] interstitial loaded", log);

@@ -12,11 +12,10 @@ public partial class load_button : MonoBehaviour {
 	private Text _text;
 	// Use this for initialization
 	void Awake () {
-        cam = GameObject.FindGameObjectWithTag("MainCamera");
-        if(user_mechs)
-        {
-            firebase_manager = GameObject.FindGameObjectWithTag("firebase");
-        }
+		cam = GameObject.FindGameObjectWithTag("MainCamera");
+		if (user_mechs) {
+			firebase_manager = GameObject.FindGameObjectWithTag("firebase");
+		}
 
 		// The constructor lives on the object tagged MainCamera.
 		constr = cam.GetComponent<constructor> ();

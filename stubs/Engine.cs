@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SerializeField : Attribute { }
@@ -153,12 +153,10 @@ namespace UnityEngine
 		public GameObject gameObject { get => owner; internal set => owner = value; }
 		public Transform transform => owner.transform;
 		public override string name { get => owner.name; set => owner.name = value; }
-		public string tag { get => owner.tag; set => owner.tag = value; }
+		public string tag => owner.tag;
 		public T GetComponent<T>() => owner.GetComponent<T>();
-		public T[] GetComponents<T>() => owner.GetComponents<T>();
 		public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
 		public void SendMessage(string method, SendMessageOptions options) => owner.SendMessage(method, options);
 		public void SendMessage(string method, object value, SendMessageOptions options) => owner.SendMessage(method, value, options);
 	}
@@ -216,9 +214,6 @@ namespace UnityEngine
 		internal static bool building, buildingAssets;
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-		/// <summary>Raised after each frame; the player uses it for input that lasts one frame.</summary>
-		public static event Action FrameEnded;
-
 		/// <summary>Forgets every object and service state: a new run in the same process.</summary>
 		public static void Reset()
 		{
@@ -228,8 +223,6 @@ namespace UnityEngine
 			SceneManager.Reset();
 			PlayerPrefs.Reload();
 			Debug.seen.Clear();
-			Debug.errors = 0;
-			FrameEnded = null;
 			Services.Reset();
 		}
 
@@ -407,7 +400,6 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 			DestroyQueued();
 			SceneManager.LoadPending();
-			FrameEnded?.Invoke();
 		}
 
 		static void Triggers()

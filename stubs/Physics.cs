@@ -108,19 +108,17 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public float mass = 1;
 		public bool isKinematic;
 		public Vector3 velocity, centerOfMass;
 		public float maxAngularVelocity = 7;
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 		public void MoveRotation(Quaternion rot) => transform.rotation = rot;
+		/// <summary>As on a body of unit mass.</summary>
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			if (isKinematic) return;
-			float dt = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1;
-			float m = mode == ForceMode.Force || mode == ForceMode.Impulse ? mass : 1;
-			velocity += force * (dt / m);
+			velocity += force * (mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1);
 		}
 	}
 

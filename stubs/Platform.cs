@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static int captureFramerate = 50;
 		public static float fixedDeltaTime => 1f / captureFramerate;
 		public static float deltaTime => fixedDeltaTime * timeScale;
-		public static float time => (float)clock;
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -91,7 +90,7 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier = "device-1";
 	}
 
-	/// <summary>Kept in the file prefs.txt under persistentDataPath, one "key\ttype\tvalue" a line.</summary>
+	/// <summary>Kept in the file prefs.txt under persistentDataPath, one "key\tvalue" a line.</summary>
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> values;
@@ -125,7 +124,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public byte[] bytes;
-		public string text => System.Text.Encoding.UTF8.GetString(bytes);
 	}
 
 	/// <summary>Reads the Resources folder beside the program.</summary>
@@ -148,13 +146,7 @@ namespace UnityEngine
 			string line = "[log] " + (message is float f ? f.ToString(CultureInfo.InvariantCulture) : message);
 			if (seen.Add(line)) Console.WriteLine(line);
 		}
-		/// <summary>Errors and exceptions logged so far in this run.</summary>
-		public static int errors;
-		public static void LogError(object message)
-		{
-			errors++;
-			Console.WriteLine("[error] " + message);
-		}
+		public static void LogError(object message) => Console.WriteLine("[error] " + message);
 		/// <summary>As Unity, an exception in a script is logged and the frame goes on.</summary>
 		public static void LogException(Exception e)
 		{

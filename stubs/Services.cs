@@ -1,4 +1,5 @@
-// Resets the static state of the service stand-ins of this folder between runs in one process.
+// Stand-in helper (no real service): resets the static state of the Unity Ads, AdMob and billing
+// stand-ins of this folder between runs in one process.
 namespace UnityEngine
 {
 	internal static class Services

@@ -814,13 +814,12 @@ public class constructor : MonoBehaviour
 							GetMovedData ();
 						}
 
-						// A hit on a child of a moved_obj still selects the collider itself, not
-						// the parent, so temp_obj may be a child. GetMovedData then reads
-						// moved_obj from temp_obj.
+						// A hit on a child of a moved_obj selects the parent, which GetMovedData
+						// reads moved_obj from.
 						if(hit.collider.transform.parent != null){
 							if (hit.collider.transform.parent.GetComponent<moved_obj> () != null) {
 								state = "config_timing";
-								temp_obj = hit.collider.gameObject;
+								temp_obj = hit.collider.transform.parent.gameObject;
 								
 								
 								GetMovedData ();
@@ -848,7 +847,7 @@ public class constructor : MonoBehaviour
 							if(hit.collider.transform.parent != null){
 								if (hit.collider.transform.parent.GetComponent<moved_obj> () != null) {
 									state = "config_timing";
-									temp_obj = hit.collider.gameObject;
+									temp_obj = hit.collider.transform.parent.gameObject;
 
 									GetMovedData ();
 								}
@@ -908,8 +907,8 @@ public class constructor : MonoBehaviour
 
 
 							
-							// Placement is skipped while a preview object exists.
-							if (temp_obj == null) {
+							// Placement is skipped while a preview object exists or the tap hit nothing.
+							if (temp_obj == null && hit.collider != null) {
 								can_build = false;
 								CreateNewOrDelete (hit);
 								
@@ -1185,8 +1184,14 @@ public class constructor : MonoBehaviour
         }
         else
         {
-            // Children of a block are resolved to the block that owns menu_image.
-            temp_obj = hit.collider.gameObject.GetComponentInParent<menu_image>().gameObject;
+            // Children of a block are resolved to the block that owns menu_image; a hit on
+            // anything that is not part of a block is ignored.
+            menu_image block = hit.collider.gameObject.GetComponentInParent<menu_image>();
+            if (block == null)
+            {
+                return;
+            }
+            temp_obj = block.gameObject;
 
 
         }
@@ -1830,6 +1835,7 @@ public class constructor : MonoBehaviour
 
         // Кодирование текстуры в JPG
         byte[] byt = tex.EncodeToJPG(30);
+        Destroy(tex);
 
         File.WriteAllBytes(
 
@@ -1973,8 +1979,8 @@ public class constructor : MonoBehaviour
                     if (f.Extension == ".gn" && Path.GetFileNameWithoutExtension(f.Name) != "temp")
                     {
 						load_temp_button = Instantiate (load_button) as GameObject;
-						load_temp_button.transform.localScale = new Vector3(1f, 1f, 1f);
 						load_temp_button.transform.SetParent (buttons_scroll);
+						load_temp_button.transform.localScale = new Vector3(1f, 1f, 1f);
 						load_temp_button.transform.Find ("Text").GetComponent<Text> ().text = Path.GetFileNameWithoutExtension (f.Name);
 						load_temp_button.GetComponent<load_button>().target_file = Path.GetFileNameWithoutExtension (f.Name); 
 
@@ -2047,7 +2053,7 @@ public class constructor : MonoBehaviour
                 {
                     the_loading_machine = (machine)bf.Deserialize(file);
                 }
-                catch(System.ArgumentNullException){
+                catch(System.Runtime.Serialization.SerializationException){
                     load_mech_error.SetActive(true);
                     print("error dats");
                 }

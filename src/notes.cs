@@ -20,7 +20,7 @@ public class notes : MonoBehaviour {
 
     void Update()
     {
-        for (int i = 0; i < lines.Length; ++i )
+        for (int i = 0; i < helps_notes.Length; ++i )
         {
             lines[i].SetPosition(0, notes_trs[i].transform.position);
             // The anchored UI position is treated as a screen point, then shifted 1 unit left so

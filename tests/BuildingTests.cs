@@ -84,6 +84,9 @@ public class BuildingTests
 		Game.TapOn("root/note/joint[1]");
 		Assert.Null(Game.Find("root/wood"));
 		Assert.Equal(1, Game.Blocks);
+		Game.Do("tap 5 5", "wait 0.1");
+		Assert.Equal(1, Game.Blocks);
+		Assert.DoesNotContain("[error]", Game.Output);
 		Game.TapOn("root/note");
 		Assert.Contains("[audio] note: note", Game.Output);
 	}
@@ -132,6 +135,9 @@ public class BuildingTests
 		Game.Do("click GUI/constructor/destroy", "click GUI/constructor/destroy_all", "click GUI/delete_all_q/yes", "wait 0.1");
 		Assert.Equal(0, Game.Blocks);
 		Assert.False(Game.Active("GUI/delete_all_q"));
+		Game.Do("click GUI/constructor/destroy");
+		Game.TapOn("root/joint[0]");
+		Assert.DoesNotContain("[error]", Game.Output);
 	}
 
 	static void Save(string name) => Game.Do("click GUI/constructor/menu", "click GUI/menu_window/save", "type GUI/save_gui/Panel/name " + name, "wait 0.1");
@@ -177,13 +183,20 @@ public class BuildingTests
 		Save("house");
 		Game.Do("click GUI/constructor/play", "click GUI/controls/reload", "wait 1");
 		Game.Do("click GUI/constructor/destroy", "click GUI/constructor/destroy_all", "click GUI/delete_all_q/yes", "wait 0.1");
+		Game.Find("GUI").transform.localScale = new Vector3(0.5f, 0.5f, 1f);
 		Game.Do("click GUI/constructor/menu", "click GUI/menu_window/load");
 		Transform list = Game.Find("GUI/load_gui/scroll/buttons").transform;
 		Assert.Equal(1, list.childCount);
 		Assert.Equal("house", list.GetChild(0).Find("Text").GetComponent<Text>().text);
+		Assert.Equal(Vector3.one, list.GetChild(0).localScale);
 		Game.Do("click GUI/load_gui/scroll/buttons/save(Clone)", "wait 0.5");
 		Assert.Equal(4, Game.Blocks);
 		Assert.False(Game.Active("GUI/load_gui"));
+		File.Delete(Path.Combine(Saves, "house.gn"));
+		File.WriteAllBytes(Path.Combine(Saves, "broken.gn"), new byte[] { 1, 2, 3 });
+		Game.Do("click GUI/constructor/menu", "click GUI/menu_window/load", "wait 0.1", "click GUI/load_gui/scroll/buttons/save(Clone)", "wait 0.5");
+		Assert.True(Game.Active("GUI/mech_load_error"));
+		Assert.False(Game.Active("GUI/menu_window"));
 	}
 
 	[Fact]
@@ -230,6 +243,8 @@ public class BuildingTests
 		Assert.Equal(2, Game.Get<moved_obj>("root/piston").keys.Count);
 		Assert.False(Game.Get<Rigidbody>("root/ball").isKinematic);
 		Assert.NotEqual(new Vector3(270, 0, 0), Game.Find("root/gear").transform.localEulerAngles);
+		Game.Do("wait 1");
+		Assert.True(Vector3.Dot(Game.Find("root/piston/shtock").transform.forward, Vector3.forward) < 0.5f);
 		Game.Do("click GUI/controls/reload", "wait 1");
 		Assert.True(Game.Active("GUI/constructor"));
 		Assert.Equal(3, Game.Blocks);
@@ -256,6 +271,9 @@ public class BuildingTests
 		Assert.Equal(0, Game.Find(Rows.TrimEnd('/')).transform.childCount);
 		Assert.True(Game.Active("GUI/constructor"));
 		Assert.Single(Game.Get<moved_obj>("root/piston").keys);
+		Game.Do("click GUI/constructor/cos_control");
+		Game.TapOn("root/piston/joint[0]");
+		Assert.Equal("60", Game.Get<InputField>(Rows + "key(Clone)/value").text);
 	}
 
 	[Fact]

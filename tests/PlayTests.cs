@@ -112,6 +112,7 @@ public class PlayTests
 		Game.TapOn("root/joint[1]");
 		Game.Do("click GUI/constructor/elements/marbles/buttons/element(Clone)");
 		Game.TapOn("root/joint[0]");
+		new GameObject("line").AddComponent<LineRenderer>().transform.SetParent(Game.Find("GUI/constructor/notes").transform);
 		int before = Game.Output.Length;
 		Game.Do("drag 400 300 400 420 1");
 		Assert.Contains("[audio] note_do: do", Game.Output.Substring(before));
@@ -120,6 +121,7 @@ public class PlayTests
 		Assert.Contains("[audio] note_mi: mi", Game.Output);
 		Game.Do("click GUI/constructor/notes_button", "wait 0.1");
 		Assert.Equal(Game.Find("box/notes/note_re").transform.position, Game.Get<LineRenderer>("GUI/constructor/notes/label_re/line").GetPosition(0));
+		Assert.DoesNotContain("[error]", Game.Output);
 	}
 
 	[Fact]

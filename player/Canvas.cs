@@ -16,7 +16,7 @@ static partial class Scenes
 		Label("Text", Button("recenter", g, 740, 560, (c, "RecenterCamera", null)).transform, "Zoom");
 		Add<getmytext>(g.Find("recenter/Text").gameObject, t => t.my_id = 26);
 		Ui("recenter_help", g, 400, 500, false);
-		Add<ocal_localisatorl>(Label("title", g, "", 400, 590).gameObject, t => { t.en = "Sandbox"; t.ru = "Песочница"; t.cn = "沙盒"; });
+		Add<local_localisator>(Label("title", g, "", 400, 590).gameObject, t => { t.en = "Sandbox"; t.ru = "Песочница"; t.cn = "沙盒"; });
 		Add<fps_counter>(Label("fps", g, "", 40, 590).gameObject);
 		Add<click>(Ui("click", g, 0, 0).AddComponent<Image>().gameObject);
 		Add<MoveControl>(Ui("drag_mark", g, 400, 300).AddComponent<Image>().gameObject);

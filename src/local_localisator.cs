@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-public class ocal_localisatorl : MonoBehaviour {
+public class local_localisator : MonoBehaviour {
 
 	// Use this for initialization
     public string en;

@@ -707,7 +707,7 @@ public class constructor : MonoBehaviour
 			// One editor button per key; the button number is the key's index in keys.
 			for (int i = 0; i < m_obj.keys.Count; i++) {
 
-				GameObject m_temp_button = Instantiate (config_button) as GameObject;
+				GameObject m_temp_button = Instantiate (config_button);
 				m_temp_button.transform.SetParent (config_buttons_root);
 
 				
@@ -733,7 +733,7 @@ public class constructor : MonoBehaviour
 	public void AddNewConfigValue(){
 		moved_obj m_obj = temp_obj.GetComponent<moved_obj>();
 
-		GameObject m_temp_button = Instantiate (config_button) as GameObject;
+		GameObject m_temp_button = Instantiate (config_button);
 		m_temp_button.transform.SetParent (config_buttons_root);
 
 		m_temp_button.transform.localScale = Vector3.one;
@@ -1074,7 +1074,7 @@ public class constructor : MonoBehaviour
 
 
 				// The selected block is placed at the joint's pose.
-				GameObject new_obj = Instantiate(obj, first_point.transform.position, first_point.transform.rotation) as GameObject;
+				GameObject new_obj = Instantiate(obj, first_point.transform.position, first_point.transform.rotation);
 				new_obj.name = obj.name;
 
 				new_obj.GetComponent<menu_image>().device_id = device_id;
@@ -1254,7 +1254,7 @@ public class constructor : MonoBehaviour
 		Destroy (temp_obj);
 
         for (int i = 0; i < objs.Length; i++) {
-            temp_obj = Instantiate(button_example) as GameObject;
+            temp_obj = Instantiate(button_example);
 			
 			// category_index must be 0..4, matching the five categories filled in Awake.
 			temp_obj.transform.SetParent(all_categories[objs[i].GetComponent<menu_image>().category_index].Find("buttons"));
@@ -1503,7 +1503,7 @@ public class constructor : MonoBehaviour
 
 			if (analit != null) {
 				analit.SendMessage ("SetCat", "money", SendMessageOptions.DontRequireReceiver);
-				analit.SendMessage ("SendEvent", "OpenShop".ToString (), SendMessageOptions.DontRequireReceiver);
+				analit.SendMessage ("SendEvent", "OpenShop", SendMessageOptions.DontRequireReceiver);
 			}
 
 			no_money_window.SetActive(false);
@@ -1577,7 +1577,7 @@ public class constructor : MonoBehaviour
 			Quaternion temp_rotion = temp_obj.transform.rotation;
 
 			Destroy(temp_obj);
-			temp_obj = Instantiate(obj, temp_pos, temp_rotion) as GameObject;
+			temp_obj = Instantiate(obj, temp_pos, temp_rotion);
 			temp_obj.transform.SetParent(root_obj.transform);
 			temp_obj.GetComponent<menu_image>().device_id = device_id;
 
@@ -1978,7 +1978,7 @@ public class constructor : MonoBehaviour
                     // "temp" holds the autosave made on Play and is kept out of the load list.
                     if (f.Extension == ".gn" && Path.GetFileNameWithoutExtension(f.Name) != "temp")
                     {
-						load_temp_button = Instantiate (load_button) as GameObject;
+						load_temp_button = Instantiate (load_button);
 						load_temp_button.transform.SetParent (buttons_scroll);
 						load_temp_button.transform.localScale = new Vector3(1f, 1f, 1f);
 						load_temp_button.transform.Find ("Text").GetComponent<Text> ().text = Path.GetFileNameWithoutExtension (f.Name);
@@ -2077,7 +2077,7 @@ public class constructor : MonoBehaviour
 				foreach(GameObject item in objs)
 					if(item.name == the_loading_machine.object_tupe[i]){
 						
-						temp_obj = Instantiate(item, Vector3.zero, Quaternion.identity) as GameObject;
+						temp_obj = Instantiate(item, Vector3.zero, Quaternion.identity);
 						
 						// The yield sits inside the loop, so a save of N blocks takes at least N
 						// frames to rebuild and the player can see the machine grow.

@@ -118,7 +118,7 @@ public class firebase_manager : MonoBehaviour {
 		}
 
 		for (int i = page * page_size; i < mechs.Count && i < (page + 1) * page_size; i++) {
-			GameObject m_entry = Instantiate (entry) as GameObject;
+			GameObject m_entry = Instantiate (entry);
 			m_entry.transform.SetParent (list);
 			m_entry.transform.localScale = Vector3.one;
 			m_entry.transform.Find ("name").GetComponent<Text> ().text = mechs[i].Key;

@@ -58,7 +58,7 @@ public class ads_manager : MonoBehaviour {
 	{
 		print ("Ixvitor closed");
 		ads_ready = false;
-		AndroidAdMob.Client.LoadInterstitialAd (); ;
+		AndroidAdMob.Client.LoadInterstitialAd ();
 	}
 
 }

@@ -1417,8 +1417,7 @@ public class constructor : MonoBehaviour
 	public void Changeobj(int index, GameObject butt){
 		if (state == "constructor") {
             
-            GameObject cur_obj = objs[0];
-            cur_obj = objs[index];
+            GameObject cur_obj = objs[index];
 
 			temp_button_for_bay = butt;
             

@@ -165,7 +165,7 @@ public class constructor : MonoBehaviour
 
 	private GameObject play_button;
 	private GameObject rot_button;
-	private GameObject rotten_button;
+	private GameObject rot_ten_button;
 	private GameObject cos_conrol_button;
 	private GameObject menu_button;
 	private GameObject del_help;
@@ -327,7 +327,7 @@ public class constructor : MonoBehaviour
 		menu = root_gui.transform.Find ("menu_window").gameObject;
         
 		play_button = root_gui.transform.Find ("constructor/money").gameObject;
-		rotten_button = root_gui.transform.Find("constructor/rot_ten").gameObject;
+		rot_ten_button = root_gui.transform.Find("constructor/rot_ten").gameObject;
 		rot_button = root_gui.transform.Find("constructor/rot").gameObject;
 		cos_conrol_button = root_gui.transform.Find("constructor/cos_control").gameObject;
 
@@ -871,11 +871,11 @@ public class constructor : MonoBehaviour
 
 					// In the editor a tap counts only if the mouse moved at most 1 pixel in any
 					// frame since the press, so dragging the camera does not place a block.
-					Vector3 delat = last_pos_for_delta - Input.mousePosition;
+					Vector3 delta = last_pos_for_delta - Input.mousePosition;
 
 					last_pos_for_delta = Input.mousePosition;
 
-					if (delat.magnitude > 1){
+					if (delta.magnitude > 1){
 						can_inst = false;
 					}
 
@@ -1668,7 +1668,7 @@ public class constructor : MonoBehaviour
 
                 scroll.SetActive(true);
                 play_button.SetActive(true);
-                rotten_button.SetActive(true);
+                rot_ten_button.SetActive(true);
                 rot_button.SetActive(true);
 
                 menu_button.SetActive(true);
@@ -1691,7 +1691,7 @@ public class constructor : MonoBehaviour
             {
                 scroll.SetActive(false);
                 play_button.SetActive(false);
-                rotten_button.SetActive(false);
+                rot_ten_button.SetActive(false);
                 rot_button.SetActive(false);
                 menu_button.SetActive(false);
                 obj_image.gameObject.SetActive(false);
@@ -2062,8 +2062,8 @@ public class constructor : MonoBehaviour
             }
             else
             {
-                TextAsset _xmlFile = Resources.Load("temp") as TextAsset;
-                System.IO.MemoryStream stream = new System.IO.MemoryStream(_xmlFile.bytes);
+                TextAsset default_design = Resources.Load("temp") as TextAsset;
+                System.IO.MemoryStream stream = new System.IO.MemoryStream(default_design.bytes);
                 
                 the_loading_machine = (machine)bf.Deserialize(stream);
             }

@@ -13,7 +13,7 @@ public class clock_light : MonoBehaviour
 	void Update()
 	{
 
-		rot.y = ((Mathf.Abs(System.DateTime.Now.Hour - 12))) * 30 + System.DateTime.Now.Minute*0.5f;
+		rot.y = Mathf.Abs(System.DateTime.Now.Hour - 12) * 30 + System.DateTime.Now.Minute*0.5f;
 		rot.x = 19;
 		transform.eulerAngles = rot;
 

@@ -76,7 +76,7 @@ public class moved_obj : MonoBehaviour
             print(start_euler);
             // The Lerp factor is deltaTime over the key time, so longer key times move slower per
             // frame.
-            rot_q = Quaternion.Lerp(body.rotation , Quaternion.Euler(0,0,keys[cur_point].value) , Time.deltaTime / (keys[cur_point].time));
+            rot_q = Quaternion.Lerp(body.rotation , Quaternion.Euler(0,0,keys[cur_point].value) , Time.deltaTime / keys[cur_point].time);
             body.MoveRotation(rot_q);
         }
     }

@@ -65,7 +65,7 @@ public class orbit_camera : MonoBehaviour {
             transform.position = Vector3.Lerp(transform.position, target.transform.position, speed);
 
             // Camera velocity from last frame, used as the direction of the obstacle check below.
-            move_dir = ((cam.position - prev_pos)) / (Time.deltaTime);
+            move_dir = (cam.position - prev_pos) / Time.deltaTime;
             prev_pos = cam.position;
 
             

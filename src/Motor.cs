@@ -1,5 +1,5 @@
 /// <summary>
-/// The type of constructor's keys array; nothing fills it yet.
+/// The type of constructor's keys array; nothing fills it.
 /// </summary>
 public class Motor {
 }
